@@ -69,8 +69,8 @@ namespace CopyChangedFiles
           bool found = false;
           foreach (var testFileInfo in destFiles)
           {
-            // Names are compared case-sensitively.
-            if (fileInfo.Name == testFileInfo.Name)
+            // Names are compared as the file system does: ignoring case on Windows and macOS.
+            if (string.Equals(fileInfo.Name, testFileInfo.Name, OperatingSystem.IsWindows() || OperatingSystem.IsMacOS() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
             {
               found = true;
 
